@@ -1,0 +1,24 @@
+/*
+ * Starts the Windows Forms message loop on an STA thread with visual styles enabled, and runs
+ * Form1 until it closes.
+ */
+using System;
+using System.Windows.Forms;
+
+namespace ReaderConfig
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点。
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new Form1());
+        }
+    }
+
+}
