@@ -83,7 +83,7 @@ namespace ObleMex.BarcodeConfiguration
         /// <param name="readerMemory">Indicates if the configuration should be permanently stored in the reader.
         /// if false the value will be lost when the reader is turned off.</param>
 
-        public void Enable(ReaderMemory readerMemory)
+        public void Enable(ReaderMemory readerMemory = ReaderMemory.Temporary)
         {
             // Only ReaderMemory.Permanent writes permanently. Any other value produces a temporary
             // write.
@@ -102,7 +102,7 @@ namespace ObleMex.BarcodeConfiguration
         /// </summary>
         /// <param name="readerMemory">Indicates if the configuration should be permanently stored in the reader.
         /// if false the value will be lost when the reader is turned off.</param>
-        public void Disable(ReaderMemory readerMemory)
+        public void Disable(ReaderMemory readerMemory = ReaderMemory.Temporary)
         {
             bool permanent = readerMemory == ReaderMemory.Permanent;
 

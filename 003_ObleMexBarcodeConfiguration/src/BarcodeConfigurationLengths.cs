@@ -159,7 +159,7 @@ namespace ObleMex.BarcodeConfiguration
         /// <param name="length2">Length two configuration value.</param>
         /// <param name="readerMemory">Indicates if the configuration should be permanently stored in the reader
         /// if temporary the value will be lost when the reader is turned off.</param>
-        public void SetLengths(int length1, int length2, ReaderMemory readerMemory)
+        public void SetLengths(int length1, int length2, ReaderMemory readerMemory = ReaderMemory.Temporary)
         {
             // Zero skips the range check, so 0 is accepted for either length even when the minimum
             // is above zero.

@@ -111,7 +111,7 @@ namespace ObleMex.BarcodeConfiguration
         /// <param name="value">Configuration value to be set.</param>
         /// <param name="readerMemory">Indicates if the configuration should be permanently stored in the reader
         /// if temporary the value will be lost when the reader is turned off.</param>
-        public void SetValue(int value, ReaderMemory readerMemory)
+        public void SetValue(int value, ReaderMemory readerMemory = ReaderMemory.Temporary)
         {
             // Zero skips the range check. With range 2 to 20, SetValue(0, ...) is written but
             // SetValue(1, ...) returns without sending anything.

@@ -16,5 +16,7 @@ namespace ObleMex.BarcodeConfiguration
         /// Permanent memory.
         /// </summary>
         Permanent = 1,
+        Transient = Temporary,
+        CurrentValue = Temporary,
     }
 }

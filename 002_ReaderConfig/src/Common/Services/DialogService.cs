@@ -60,7 +60,7 @@ namespace Common.Services
             await _dialogPage.DisplayAlert(title, message, "OK");
         }
 
-        public async Task<string> ShowActionSheet(string title, string buttonCancelText, string buttonDestructionText, string[] optionButtons, Action<string> afterHideCallback)
+        public async Task<string> ShowActionSheet(string title, string buttonCancelText, string buttonDestructionText, string[] optionButtons, Action<string> afterHideCallback = null)
         {
             // The response is the text of the button chosen, which is passed to the callback and
             // returned.

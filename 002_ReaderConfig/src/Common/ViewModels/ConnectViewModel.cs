@@ -296,7 +296,7 @@ namespace Common.ViewModels
             }
             else if (readerConnectionManager.ConnectedReader.DisplayName == SelectedReader.DisplayName)
             {
-                if (await dialogService.ShowMessage("Would you like to disconnect ?", SelectedReader.DisplayName, "Yes", "No"))
+                if (await dialogService.ShowMessage("Would you like to disconnect ?", SelectedReader.DisplayName, "Yes", "No", null))
                 {
                     await ExecuteDisconnect();
                     SelectedReader = null;
@@ -305,7 +305,7 @@ namespace Common.ViewModels
             else
             {
                 if (await dialogService.ShowMessage("WARNING: " + readerConnectionManager.ConnectedReader.DisplayName +
-                    " will be disconnected if you continue.", SelectedReader.DisplayName, "Continue", "Cancel"))
+                    " will be disconnected if you continue.", SelectedReader.DisplayName, "Continue", "Cancel", null))
                 {
                     ExecuteConnect();
                 }
