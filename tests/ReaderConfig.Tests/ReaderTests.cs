@@ -1,0 +1,98 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Common.Models;
+using Common.Services;
+using ObleMex.BarcodeConfiguration;
+using ObleMex.Rfid.AsciiProtocol;
+using ObleMex.Rfid.AsciiProtocol.Extensions;
+using Xunit;
+
+public sealed class ReaderTests : IDisposable
+{
+    private readonly Process standIn;
+    private readonly TcpReaderConnectionManager manager = new TcpReaderConnectionManager();
+    private readonly AsciiCommander commander = new AsciiCommander();
+
+    private class ImmediateTimer : IRecurringTimerService
+    {
+        public void StartTimer(TimeSpan interval, Func<bool> callback) { }
+    }
+
+    public ReaderTests()
+    {
+        int port = 20000 + Environment.ProcessId % 10000;
+        Environment.SetEnvironmentVariable("READER_ADDRESS", "localhost:" + port);
+        string dll = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/ReaderStandIn/bin"), "ReaderStandIn.dll", SearchOption.AllDirectories).First();
+        var start = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+        start.Environment["READER_ADDRESS"] = "localhost:" + port;
+        standIn = Process.Start(start);
+        standIn.StandardOutput.ReadLine();
+        commander.AddSynchronousResponder();
+    }
+
+    public void Dispose()
+    {
+        manager.Disconnect();
+        standIn.Kill();
+    }
+
+    private ReaderInformation Connect()
+    {
+        var information = new ReaderInformation();
+        new ReaderInformationProvider(manager, commander, information, new ImmediateTimer());
+        var reader = manager.ListAvailableReadersAsync().Result.Single();
+        manager.ConnectAsync(reader).Wait();
+        return information;
+    }
+
+    [Fact]
+    public void ConnectingFillsTheReaderInformation()
+    {
+        var information = Connect();
+        Assert.True(information.IsConnected);
+        Assert.Equal("1128000471", information.SerialNumber);
+        Assert.Equal("1128", information.Model);
+        Assert.Equal("2.1.0", information.Firmware);
+        Assert.Equal(87, information.Battery);
+        Assert.Equal(DateTime.Now.Date, information.Date.Date);
+        Assert.Equal(BluetoothMode.RFCOMM, information.BluetoothMode);
+    }
+
+    [Fact]
+    public void SymbologySettingWrittenTemporarilyIsLostOnResetUntilMadePermanent()
+    {
+        Connect();
+        var symbology = new Code128Symbology(commander);
+        bool initial = symbology.Code128.IsEnabled;
+        if (initial) symbology.Code128.Disable(); else symbology.Code128.Enable();
+        Assert.True(symbology.Code128.SaveRequired);
+
+        commander.Execute(new ObleMex.Rfid.AsciiProtocol.Commands.FactoryDefaultsCommand());
+        symbology.Code128.ClearCache();
+        Assert.Equal(initial, symbology.Code128.IsEnabled);
+
+        if (initial) symbology.Code128.Disable(); else symbology.Code128.Enable();
+        symbology.Code128.MakePermanent();
+        Assert.False(symbology.Code128.SaveRequired);
+        commander.Execute(new ObleMex.Rfid.AsciiProtocol.Commands.FactoryDefaultsCommand());
+        symbology.Code128.ClearCache();
+        Assert.Equal(!initial, symbology.Code128.IsEnabled);
+    }
+
+    [Fact]
+    public void ScannedBarcodeReachesTheBarcodeMonitor()
+    {
+        var monitor = new ReaderConfig.Core.Services.BarcodeMonitor();
+        commander.AddResponder(monitor);
+        Connect();
+        string received = null;
+        var done = new ManualResetEventSlim();
+        monitor.BarcodeScanned += (sender, e) => { received = e.Barcode; done.Set(); };
+        standIn.StandardInput.WriteLine("4006381333931");
+        Assert.True(done.Wait(5000));
+        Assert.Equal("4006381333931", received);
+    }
+}
