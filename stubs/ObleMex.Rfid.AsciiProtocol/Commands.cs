@@ -147,48 +147,42 @@ namespace ObleMex.Rfid.AsciiProtocol.Commands
         public string BluetoothVersion { get; private set; }
     }
 
-    /// <summary>Reads the reader's date ("DA: yyyy-MM-dd"), or sets it when Date is given.</summary>
-    public class DateCommand : AsciiCommandBase
+    /// <summary>Reads a clock value ("<header>: <value>" in the given format), or sets it when Value is given.</summary>
+    public abstract class ClockCommandBase : AsciiCommandBase
     {
-        private const string Format = "yyyy-MM-dd";
+        private readonly string option, format;
 
-        public DateCommand() : base(".da")
+        protected ClockCommandBase(string command, string header, string option, string format) : base(command)
         {
+            this.option = option;
+            this.format = format;
             Response.ReceivedLine += (sender, e) =>
             {
-                if (e.Line.HasHeader("DA")) Date = DateTime.ParseExact(e.Line.Value, Format, Constants.CommandFormatProvider);
+                if (e.Line.HasHeader(header)) Value = DateTime.ParseExact(e.Line.Value, format, Constants.CommandFormatProvider);
             };
         }
 
-        public DateTime? Date { get; set; }
+        protected DateTime? Value { get; set; }
 
         public override string CommandLine()
         {
-            LastCommandLine = base.CommandLine() + (Date.HasValue ? " -d " + Date.Value.ToString(Format, Constants.CommandFormatProvider) : string.Empty);
+            LastCommandLine = base.CommandLine() + (Value.HasValue ? " -" + option + " " + Value.Value.ToString(format, Constants.CommandFormatProvider) : string.Empty);
             return LastCommandLine;
         }
     }
 
-    /// <summary>Reads the reader's time ("TM: HH:mm:ss"), or sets it when Time is given.</summary>
-    public class TimeCommand : AsciiCommandBase
+    /// <summary>The reader's date, "DA: yyyy-MM-dd".</summary>
+    public class DateCommand : ClockCommandBase
     {
-        private const string Format = "HH:mm:ss";
+        public DateCommand() : base(".da", "DA", "d", "yyyy-MM-dd") { }
+        public DateTime? Date { get { return Value; } set { Value = value; } }
+    }
 
-        public TimeCommand() : base(".tm")
-        {
-            Response.ReceivedLine += (sender, e) =>
-            {
-                if (e.Line.HasHeader("TM")) Time = DateTime.ParseExact(e.Line.Value, Format, Constants.CommandFormatProvider);
-            };
-        }
-
-        public DateTime? Time { get; set; }
-
-        public override string CommandLine()
-        {
-            LastCommandLine = base.CommandLine() + (Time.HasValue ? " -t " + Time.Value.ToString(Format, Constants.CommandFormatProvider) : string.Empty);
-            return LastCommandLine;
-        }
+    /// <summary>The reader's time, "TM: HH:mm:ss".</summary>
+    public class TimeCommand : ClockCommandBase
+    {
+        public TimeCommand() : base(".tm", "TM", "t", "HH:mm:ss") { }
+        public DateTime? Time { get { return Value; } set { Value = value; } }
     }
 
     /// <summary>Reads the battery level in percent ("BP: 87%").</summary>
