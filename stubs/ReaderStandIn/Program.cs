@@ -17,7 +17,8 @@ class ReaderStandIn
     const string SerialNumber = "1128000471";
     readonly object gate = new object();
     readonly List<StreamWriter> clients = new List<StreamWriter>();
-    readonly Dictionary<int, int> permanent = new Dictionary<int, int>();
+    // A fresh reader holds zero in each barcode setting but these two, whose range starts at 2.
+    readonly Dictionary<int, int> permanent = new Dictionary<int, int> { [0xDF] = 10, [80] = 10 };
     readonly Dictionary<int, int> temporary = new Dictionary<int, int>();
     TimeSpan clockOffset = TimeSpan.Zero;
     string bluetoothMode = "rfc", autoReconnect = "on", connectionMode = "rfc", macAddress = "00:11:22:33:44:55", epoploqMode = "cd";
@@ -88,7 +89,7 @@ class ReaderStandIn
         switch (command)
         {
             case ".vr":
-                reply.AddRange(new[] { "US: " + SerialNumber, "RS: R" + SerialNumber, "AS: A" + SerialNumber, "BV: 1.0.2", "FV: 2.1.0",
+                reply.AddRange(new[] { "US: " + SerialNumber, "RS: R" + SerialNumber, "AS: A" + SerialNumber, "BV: 1.0.2", "FV: 4.3.0",
                     "RB: 1.1.0", "RV: 3.4.1", "PV: 2.6.0", "BA: 00:11:22:33:44:55", "BT: 4.2" });
                 break;
             case ".ab":

@@ -55,7 +55,7 @@ public sealed class ReaderTests : IDisposable
         Assert.True(information.IsConnected);
         Assert.Equal("1128000471", information.SerialNumber);
         Assert.Equal("1128", information.Model);
-        Assert.Equal("2.1.0", information.Firmware);
+        Assert.Equal("4.3.0", information.Firmware);
         Assert.Equal(87, information.Battery);
         Assert.Equal(DateTime.Now.Date, information.Date.Date);
         Assert.Equal(BluetoothMode.RFCOMM, information.BluetoothMode);
