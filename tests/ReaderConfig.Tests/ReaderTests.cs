@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using Common.Models;
@@ -12,7 +10,7 @@ using Xunit;
 
 public sealed class ReaderTests : IDisposable
 {
-    private readonly Process standIn;
+    private readonly StandIn standIn = new StandIn();
     private readonly TcpReaderConnectionManager manager = new TcpReaderConnectionManager();
     private readonly AsciiCommander commander = new AsciiCommander();
 
@@ -23,20 +21,13 @@ public sealed class ReaderTests : IDisposable
 
     public ReaderTests()
     {
-        int port = 20000 + Environment.ProcessId % 10000;
-        Environment.SetEnvironmentVariable("READER_ADDRESS", "localhost:" + port);
-        string dll = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/ReaderStandIn/bin"), "ReaderStandIn.dll", SearchOption.AllDirectories).First();
-        var start = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-        start.Environment["READER_ADDRESS"] = "localhost:" + port;
-        standIn = Process.Start(start);
-        standIn.StandardOutput.ReadLine();
         commander.AddSynchronousResponder();
     }
 
     public void Dispose()
     {
         manager.Disconnect();
-        standIn.Kill();
+        standIn.Dispose();
     }
 
     private ReaderInformation Connect()
@@ -91,7 +82,7 @@ public sealed class ReaderTests : IDisposable
         string received = null;
         var done = new ManualResetEventSlim();
         monitor.BarcodeScanned += (sender, e) => { received = e.Barcode; done.Set(); };
-        standIn.StandardInput.WriteLine("4006381333931");
+        standIn.Process.StandardInput.WriteLine("4006381333931");
         Assert.True(done.Wait(5000));
         Assert.Equal("4006381333931", received);
     }

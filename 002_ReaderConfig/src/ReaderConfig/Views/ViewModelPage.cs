@@ -12,7 +12,8 @@ namespace ReaderConfig.Views
     /// <summary>
     /// Shows and binds the properties and commands that its view model exposes: a switch for each
     /// setting, a picker for each choice, a button for each command, a list for each collection and
-    /// a label for everything else, including the properties of a model that it holds.
+    /// a label for everything else, including the properties of a model that it holds. A list marks
+    /// its selected item itself.
     /// </summary>
     public class ViewModelPage : LifeCyclePage
     {
@@ -42,7 +43,8 @@ namespace ReaderConfig.Views
                     if (property.Name != itemCommand)
                         layout.Children.Add(Bound(new Button { Text = property.Name.Replace("Command", "") }, Button.CommandProperty, path));
                 }
-                else if (propertyType == typeof(bool) && settable && !property.Name.StartsWith("Is") && !property.Name.StartsWith("Update"))
+                // IsAllowed is the user's consent to a reset; the other Is* and Update* flags are states.
+                else if (propertyType == typeof(bool) && settable && (property.Name == "IsAllowed" || !property.Name.StartsWith("Is") && !property.Name.StartsWith("Update")))
                 {
                     layout.Children.Add(new StackLayout
                     {
@@ -62,7 +64,7 @@ namespace ReaderConfig.Views
                 {
                     AddProperties(layout, propertyType, path + ".", true);
                 }
-                else
+                else if (!property.Name.StartsWith("Selected"))
                 {
                     if (property.Name == "IsBusy" || property.Name == "IsLoading")
                         layout.SetBinding(IsEnabledProperty, new Binding(path, converter: new InverseBool()));

@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GalaSoft.MvvmLight.Ioc;
+using ObleMex.BarcodeConfiguration;
+using ObleMex.Rfid.AsciiProtocol;
+using ObleMex.Rfid.AsciiProtocol.Commands;
+using ObleMex.Rfid.AsciiProtocol.Extensions;
+using Xamarin.Forms;
+using Xunit;
+
+/// <summary>Runs each job the way a user does: through App's pages, in the platform stand-in.</summary>
+public sealed class AppTests : IDisposable
+{
+    private static readonly Lazy<Host> host = new Lazy<Host>(() => new Host());
+    private readonly StandIn standIn = new StandIn();
+
+    public void Dispose()
+    {
+        host.Value.Invoke(() =>
+        {
+            SimpleIoc.Default.GetInstance<IReaderConnectionManager>().Disconnect();
+            ((NavigationPage)host.Value.App.MainPage).PopToRootAsync();
+        });
+        standIn.Dispose();
+    }
+
+    /// <summary>Waits for a line of the current page that contains the text, and gives its number.</summary>
+    private static int Find(string text)
+    {
+        for (int tries = 0; tries < 100; tries++)
+        {
+            int number = 0;
+            host.Value.Invoke(() => { host.Value.Print(); number = host.Value.Lines.FindIndex(line => line.Contains(text)) + 1; });
+            if (number > 0) return number;
+            Thread.Sleep(100);
+        }
+        throw new Exception("not shown: " + text + "\n" + string.Join("\n", host.Value.Lines));
+    }
+
+    private static void Tap(string text, string typed = "")
+    {
+        int number = Find(text);
+        host.Value.Invoke(() => host.Value.Choose(number + " " + typed));
+    }
+
+    private void Connect()
+    {
+        Tap("[Reader]");
+        Tap("<Connect>");
+        Tap("localhost:" + standIn.Port);
+        Find("SerialNumber: 1128000471");
+    }
+
+    /// <summary>The reader's settings as a second client reads them after a factory reset, which drops temporary ones.</summary>
+    private Code128Symbology PermanentCode128()
+    {
+        var manager = new TcpReaderConnectionManager();
+        var commander = new AsciiCommander();
+        commander.AddSynchronousResponder();
+        manager.ConnectAsync(manager.ListAvailableReadersAsync().Result.Single()).Wait();
+        commander.Transport = manager.ConnectionTransport;
+        commander.Execute(new FactoryDefaultsCommand());
+        return new Code128Symbology(commander);
+    }
+
+    [Fact]
+    public void ConnectPageConnectsTheListedReaderAndTheMainPageShowsIt()
+    {
+        Connect();
+        Find("Model: 1128");
+        Find("Firmware: 4.3.0");
+        Find("Battery: 87");
+        Find("Date: " + DateTime.Now.Date);
+        Find("Time: " + DateTime.Now.ToString("d"));
+    }
+
+    [Fact]
+    public void SymbologySettingsChangedOnTheirPageReachTheReaderAndAreMadePermanent()
+    {
+        Connect();
+        Tap("[Barcode]");
+        Tap("Code 128");
+        Find("SerialNumber: 1128000471");
+        // Symbology values stay cached from an earlier test when this page's view model did not exist at its disconnect.
+        bool shown = host.Value.Lines[Find("EnCode128 [") - 1].Contains("[x]");
+        Tap("EnCode128 [");
+        Tap("<ISBTConcat>");
+        Tap("<Autodiscriminate ISBT Concatenation>");
+        Tap("<GetLengths>");
+        Tap("<Two Discrete Lengths>");
+        Tap("Length1: [", "12");
+        Tap("Length2: [", "20");
+        Tap("<OK>");
+        Find("LengthType: Two Discrete Lengths");
+        Tap("<SetPerm>");
+        Find("<SetPerm> (disabled)");
+
+        var symbology = PermanentCode128();
+        Assert.Equal(!shown, symbology.Code128.IsEnabled);
+        Assert.Equal(2, symbology.ISBTConcatenation.GetValue);
+        Assert.Equal(20, symbology.Code128Lengths.GetLength1);
+        Assert.Equal(12, symbology.Code128Lengths.GetLength2);
+
+        standIn.Process.StandardInput.WriteLine("4006381333931");
+        Find("TestCode: 4006381333931");
+    }
+
+    [Fact]
+    public void SetFactoryDefaultsResetsTheReadersSymbologies()
+    {
+        Connect();
+        Tap("[Barcode]");
+        Tap("Set Factory Defaults");
+        Tap("IsAllowed [ ]");
+        Tap("<Default>");
+        Find("Has been reset");
+        Tap("<OK>");
+        Assert.True(PermanentCode128().Code128.IsEnabled);
+    }
+
+    [Fact]
+    public void BluetoothPageCommandsReachTheReader()
+    {
+        Connect();
+        Tap("[Bluetooth]");
+        // The mode is sent from a worker thread and skipped while another command runs, so each tap waits for its command.
+        foreach (var (tap, typed, command) in new[] { ("AutoReconn [x]", "", ".sl -n -ar off"), ("ChargeData [x]", "", ".fd -n -p -ep co"),
+            ("BluetoothModeValue", "0", ".bt -bm off"), ("<Forget>", "", ".sl -n -cm off"), ("<SetTime>", "", ".tm -t ") })
+        {
+            Tap(tap, typed);
+            Assert.True(standIn.Received(line => line.StartsWith("> " + command)), command + " not in\n" + string.Join("\n", standIn.Output));
+            Find("IsBluetoothModeChangeEnabled: True");
+        }
+        Assert.True(standIn.Received(line => line.StartsWith("> .da -d ")));
+    }
+
+    [Fact]
+    public void AboutPageShowsItsTextAndOpensItsLinks()
+    {
+        var output = new StringWriter();
+        Console.SetOut(output);
+        Tap("[About]");
+        Find("AboutInfo: Reader Config");
+        Tap("<WWW>");
+        Tap("<Email>");
+        Assert.Contains("open https://", output.ToString());
+        Assert.Contains("open mailto:", output.ToString());
+    }
+
+    [Fact]
+    public void ConnectPageDisconnectsTheConnectedReader()
+    {
+        Connect();
+        Tap("<Connect>");
+        Tap("localhost:" + standIn.Port);
+        Tap("<Yes>");
+        host.Value.Invoke(() => host.Value.Choose("b"));
+        Find("IsConnected: False");
+        Assert.True(standIn.Received(line => line == "> .sl"));
+    }
+}
