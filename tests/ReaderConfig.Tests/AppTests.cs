@@ -139,12 +139,17 @@ public sealed class AppTests : IDisposable
     [Fact]
     public void AboutPageShowsItsTextAndOpensItsLinks()
     {
+        var console = Console.Out;
         var output = new StringWriter();
         Console.SetOut(output);
-        Tap("[About]");
-        Find("AboutInfo: Reader Config");
-        Tap("<WWW>");
-        Tap("<Email>");
+        try
+        {
+            Tap("[About]");
+            Find("AboutInfo: Reader Config");
+            Tap("<WWW>");
+            Tap("<Email>");
+        }
+        finally { Console.SetOut(console); }
         Assert.Contains("open https://", output.ToString());
         Assert.Contains("open mailto:", output.ToString());
     }
