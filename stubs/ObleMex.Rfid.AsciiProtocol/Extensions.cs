@@ -2,6 +2,8 @@
 // ObleMex.Rfid.AsciiProtocol.Extensions). The real readers connect over Bluetooth or USB; this
 // one reaches a reader over TCP at the address in the READER_ADDRESS setting ("host:port", or
 // several separated by ';'), by default localhost:5151, and lists each address that answers.
+// Adding a reader, the stand-in for pairing one nearby, looks for one on this machine on the 10
+// ports after the configured ones.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -96,6 +98,7 @@ namespace ObleMex.Rfid.AsciiProtocol.Extensions
     public class TcpReaderConnectionManager : IReaderConnectionManager
     {
         private TcpAsciiTransport transport;
+        private readonly List<TcpNamedReader> addedReaders = new List<TcpNamedReader>();
 
         public event EventHandler ConnectionStateChanged;
         public ReaderConnectionState ConnectionState { get; private set; }
@@ -112,15 +115,30 @@ namespace ObleMex.Rfid.AsciiProtocol.Extensions
             }
         }
 
+        /// <summary>Remembers the first reader found listening on this machine on one of the 10 ports after the configured ones that is not listed yet.</summary>
         public void AddNewReader()
         {
-            throw new NotSupportedException("Readers are added through the READER_ADDRESS setting");
+            var known = ConfiguredReaders().Concat(addedReaders).ToList();
+            foreach (int port in Enumerable.Range(ConfiguredReaders().Max(x => x.Port) + 1, 10))
+            {
+                if (known.Any(x => x.Port == port)) continue;
+                using (var probe = new TcpClient())
+                {
+                    try
+                    {
+                        probe.Connect("localhost", port);
+                        addedReaders.Add(new TcpNamedReader("localhost", port));
+                        return;
+                    }
+                    catch (SocketException) { }
+                }
+            }
         }
 
         public async Task<IEnumerable<INamedReader>> ListAvailableReadersAsync()
         {
             var available = new List<INamedReader>();
-            foreach (var reader in ConfiguredReaders())
+            foreach (var reader in ConfiguredReaders().Concat(addedReaders.ToList()))
             {
                 if (ConnectedReader != null && ConnectedReader.DisplayName == reader.DisplayName)
                 {

@@ -14,7 +14,9 @@ using System.Threading;
 
 class ReaderStandIn
 {
-    const string SerialNumber = "1128000471";
+    // The READER_SERIAL and READER_FIRMWARE settings make it act as another model or firmware.
+    static readonly string SerialNumber = Environment.GetEnvironmentVariable("READER_SERIAL") ?? "1128000471";
+    static readonly string Firmware = Environment.GetEnvironmentVariable("READER_FIRMWARE") ?? "4.3.0";
     readonly object gate = new object();
     readonly List<StreamWriter> clients = new List<StreamWriter>();
     // A fresh reader holds zero in each barcode setting but these two, whose range starts at 2.
@@ -89,7 +91,7 @@ class ReaderStandIn
         switch (command)
         {
             case ".vr":
-                reply.AddRange(new[] { "US: " + SerialNumber, "RS: R" + SerialNumber, "AS: A" + SerialNumber, "BV: 1.0.2", "FV: 4.3.0",
+                reply.AddRange(new[] { "US: " + SerialNumber, "RS: R" + SerialNumber, "AS: A" + SerialNumber, "BV: 1.0.2", "FV: " + Firmware,
                     "RB: 1.1.0", "RV: 3.4.1", "PV: 2.6.0", "BA: 00:11:22:33:44:55", "BT: 4.2" });
                 break;
             case ".ab":

@@ -14,7 +14,7 @@ using Xunit;
 public sealed class AppTests : IDisposable
 {
     private static readonly Lazy<Host> host = new Lazy<Host>(() => new Host());
-    private readonly StandIn standIn = new StandIn();
+    private StandIn standIn = new StandIn();
 
     public void Dispose()
     {
@@ -50,7 +50,7 @@ public sealed class AppTests : IDisposable
         Tap("[Reader]");
         Tap("<Connect>");
         Tap("localhost:" + standIn.Port);
-        Find("SerialNumber: 1128000471");
+        Find("SerialNumber: " + standIn.Serial);
     }
 
     /// <summary>The reader's settings as a second client reads them after a factory reset, which drops temporary ones.</summary>
@@ -113,16 +113,23 @@ public sealed class AppTests : IDisposable
         Connect();
         Tap("[Barcode]");
         Tap("Set Factory Defaults");
+        // The host refuses a tap on a disabled control: Default waits for the user's consent, which each reset takes back.
+        Find("<Default> (disabled)");
         Tap("IsAllowed [ ]");
         Tap("<Default>");
         Find("Has been reset");
         Tap("<OK>");
+        Find("IsAllowed [ ]");
+        Find("<Default> (disabled)");
         Assert.True(PermanentCode128().Code128.IsEnabled);
     }
 
     [Fact]
     public void BluetoothPageCommandsReachTheReader()
     {
+        // A model whose ePop-Loq mode can be changed.
+        standIn.Dispose();
+        standIn = new StandIn(serial: "2128000123");
         Connect();
         Tap("[Bluetooth]");
         // The mode is sent from a worker thread and skipped while another command runs, so each tap waits for its command.
@@ -152,6 +159,21 @@ public sealed class AppTests : IDisposable
         finally { Console.SetOut(console); }
         Assert.Contains("open https://", output.ToString());
         Assert.Contains("open mailto:", output.ToString());
+    }
+
+    [Fact]
+    public void AddNewOnTheConnectPageListsAReaderStartedAfterTheApp()
+    {
+        Tap("[Reader]");
+        Tap("<Connect>");
+        Find("localhost:" + standIn.Port);
+        using (var another = new StandIn(1))
+        {
+            Tap("<AddNew>");
+            Tap("localhost:" + another.Port);
+            Find("SerialNumber: " + another.Serial);
+            host.Value.Invoke(() => SimpleIoc.Default.GetInstance<IReaderConnectionManager>().Disconnect());
+        }
     }
 
     [Fact]

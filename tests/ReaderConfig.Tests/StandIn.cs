@@ -14,13 +14,20 @@ public sealed class StandIn : IDisposable
 {
     public readonly Process Process;
     public readonly ConcurrentQueue<string> Output = new ConcurrentQueue<string>();
-    public readonly int Port = 20000 + Environment.ProcessId % 10000;
+    public readonly int Port;
+    public readonly string Serial;
 
-    public StandIn()
+    /// <param name="portAfterConfigured">0 for the configured reader's port, or how far after it this one listens</param>
+    public StandIn(int portAfterConfigured = 0, string serial = "1128000471")
     {
-        Environment.SetEnvironmentVariable("READER_ADDRESS", "localhost:" + Port);
+        int configured = 20000 + Environment.ProcessId % 10000;
+        Port = configured + portAfterConfigured;
+        Serial = serial;
+        Environment.SetEnvironmentVariable("READER_ADDRESS", "localhost:" + configured);
         string dll = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/ReaderStandIn/bin"), "ReaderStandIn.dll", SearchOption.AllDirectories).First();
         var start = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+        start.Environment["READER_ADDRESS"] = "localhost:" + Port;
+        start.Environment["READER_SERIAL"] = serial;
         var ready = new ManualResetEventSlim();
         Process = Process.Start(start);
         Process.OutputDataReceived += (sender, e) => { if (e.Data != null) Output.Enqueue(e.Data); ready.Set(); };

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
@@ -72,6 +73,8 @@ namespace ReaderConfig.Views
                     label.SetBinding(Label.TextProperty, new Binding(path, stringFormat: property.Name + ": {0}"));
                     layout.Children.Add(label);
                 }
+                if (governedBy.TryGetValue(property.Name, out var flag))
+                    layout.Children.Last().SetBinding(flag.Property, prefix + flag.Name);
             }
         }
 
@@ -100,6 +103,15 @@ namespace ReaderConfig.Views
             view.SetBinding(property, path);
             return view;
         }
+
+        /// <summary>The flag that enables a control, or shows it while it holds.</summary>
+        static readonly Dictionary<string, (string Name, BindableProperty Property)> governedBy = new Dictionary<string, (string, BindableProperty)>
+        {
+            ["DefaultCommand"] = ("IsAllowed", IsEnabledProperty),
+            ["SetTimeCommand"] = ("IsSetTimeEnabled", IsEnabledProperty),
+            ["BluetoothModeValue"] = ("IsBluetoothModeChangeEnabled", IsEnabledProperty),
+            ["ChargeData"] = ("IsEPopLoqModeChangeSupported", IsVisibleProperty),
+        };
 
         readonly string itemText;
         readonly string itemCommand;
