@@ -118,10 +118,9 @@ namespace ObleMex.Rfid.AsciiProtocol.Extensions
         /// <summary>Remembers the first reader found listening on this machine on one of the 10 ports after the configured ones that is not listed yet.</summary>
         public void AddNewReader()
         {
-            var known = ConfiguredReaders().Concat(addedReaders).ToList();
             foreach (int port in Enumerable.Range(ConfiguredReaders().Max(x => x.Port) + 1, 10))
             {
-                if (known.Any(x => x.Port == port)) continue;
+                if (addedReaders.Any(x => x.Port == port)) continue;
                 using (var probe = new TcpClient())
                 {
                     try
