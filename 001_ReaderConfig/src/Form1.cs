@@ -4,7 +4,7 @@
  * handler parses the reader's replies back into those same controls. The serialPort field is
  * created on each open and shared by every send and by the receive handler, so Get Config and Save
  * Config stay disabled until a port has opened. Received data arrives on a worker thread, so every
- * control update and log line goes through Invoke. Switching language rebuilds two drop-down
+ * control update and log line goes through BeginInvoke, which does not wait for the UI thread. Switching language rebuilds two drop-down
  * lists, so the current selections are stored in config first and restored afterwards.
  */
 using System;
@@ -19,6 +19,10 @@ namespace ReaderConfig
     public partial class Form1 : Form
     {
         private SerialPort serialPort;
+        /// <summary>
+        /// The bytes of a reply that has not yet arrived whole.
+        /// </summary>
+        private byte[] received;
         /// <summary>
         /// Indices 1 to 3 carry the format, order and suffix selections across a language switch;
         /// saveConfig writes them and getConfig reads them back.
@@ -93,12 +97,14 @@ namespace ReaderConfig
             // A fresh port is built on each open; only the name and baud rate are set, and every
             // other setting keeps the SerialPort default.
             serialPort = new SerialPort();
+            received = new byte[0];
             serialPort.DataReceived += SerialPortOnDataReceived;
-            serialPort.PortName = m_cobComPort.Text;
-            serialPort.BaudRate = Convert.ToInt32(m_cobComBaudrate.Text);
 
             try
             {
+                // An empty port name, as when no port was listed, throws here and fails the open.
+                serialPort.PortName = m_cobComPort.Text;
+                serialPort.BaudRate = Convert.ToInt32(m_cobComBaudrate.Text);
                 serialPort.Open();
                 // The buttons flip only on success; after a failure Open stays enabled for another
                 // attempt.
@@ -128,16 +134,24 @@ namespace ReaderConfig
         }
 
         /// <summary>
-        /// Runs on a SerialPort worker thread and reads whatever bytes are buffered at that moment
-        /// as one reply. A reply whose byte 3 equals 1 is read as a configuration report: byte 6
-        /// packs order (high nibble) and suffix (low nibble), byte 7 is the one-based format code,
-        /// and the last 20 bytes are a 10-byte prefix followed by a 10-byte suffix.
+        /// Runs on a SerialPort worker thread. A reply can arrive over several events, so its bytes
+        /// are kept until the four header bytes have arrived, and for a reply whose byte 3 equals 1
+        /// all 28 bytes of the configuration report: byte 6 packs order (high nibble) and suffix
+        /// (low nibble), byte 7 is the one-based format code, and the last 20 bytes are a 10-byte
+        /// prefix followed by a 10-byte suffix.
         /// </summary>
         private void SerialPortOnDataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             int count = serialPort.BytesToRead;
-            byte[] recvData = new byte[count];
-            serialPort.Read(recvData, 0, count);
+            byte[] recvData = new byte[received.Length + count];
+            received.CopyTo(recvData, 0);
+            serialPort.Read(recvData, received.Length, count);
+            if (recvData.Length < 4 || recvData[3] == 1 && recvData.Length < 28)
+            {
+                received = recvData;
+                return;
+            }
+            received = new byte[0];
             string hexStr = StrUtil.ToHexStrFromByte(recvData);
 
             if (recvData[3] == 1)
@@ -146,9 +160,9 @@ namespace ReaderConfig
                 int[] hl = StrUtil.SeparatingHighAndLowBits(recvData[6]);
                 
                 LogMsg(StrUtil.ToHexStrFromByte(recvData));
-                // Control updates must run on the UI thread; Invoke blocks this worker thread
-                // until they finish.
-                this.Invoke((Action)(() =>
+                // Control updates must run on the UI thread. BeginInvoke does not block this
+                // worker thread, so Close on the UI thread never waits on a thread that waits for it.
+                this.BeginInvoke((Action)(() =>
                 {
                     // If either nibble falls outside its two-item list, every field is left
                     // unchanged, including the format and the prefix and suffix texts.
@@ -298,10 +312,10 @@ namespace ReaderConfig
 
         private void LogMsg(string msg)
         {
-            // Invoke lets both the UI thread and the serial worker thread log safely into the
-            // control. Each entry is a timestamp line and then the message, each followed by a
-            // blank line.
-            this.Invoke((Action)(() =>
+            // BeginInvoke lets both the UI thread and the serial worker thread log safely into the
+            // control, without the worker waiting for the UI thread. Each entry is a timestamp
+            // line and then the message, each followed by a blank line.
+            this.BeginInvoke((Action)(() =>
             {
                 logTxt.AppendText(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\n\n");
                 logTxt.AppendText(msg+"\n\n");

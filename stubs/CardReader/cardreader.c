@@ -5,8 +5,11 @@
  *   Get Config  AC 01 CA 00            -> AC 01 CA 01 00 00 <order<<4|suffix> <format> <prefix x10> <suffix x10>
  *   Save Config AC 01 CA 01 b4 b5 p[10] s[10] (26 bytes) -> stored, then the same report with bytes 4-5 = 00 66
  * Unused prefix and suffix positions are 0xFF, as Form1 writes them.
+ * With CARD_READER_SPLIT=n set, each reply goes out as its first n bytes, then a 200 ms pause,
+ * then the rest, as a real port may hand it over in pieces.
  */
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
 
@@ -17,7 +20,14 @@ static void report(unsigned char status)
     unsigned char reply[28] = { 0xAC, 0x01, 0xCA, 0x01, 0x00, status, order_suffix, format };
     memcpy(reply + 8, prefix, 10);
     memcpy(reply + 18, suffix, 10);
-    write(1, reply, sizeof reply);
+    size_t first = getenv("CARD_READER_SPLIT") ? (size_t)atoi(getenv("CARD_READER_SPLIT")) : 0;
+    if (first > 0 && first < sizeof reply)
+    {
+        write(1, reply, first);
+        usleep(200000);
+    }
+    else first = 0;
+    write(1, reply + first, sizeof reply - first);
 }
 
 int main(void)

@@ -13,16 +13,13 @@ using Xunit;
 public sealed class Form1Tests : IDisposable
 {
     private const string Port = "/dev/ttyUSB9";
-    private readonly Process device;
+    private Process device;
     private readonly Form1 form;
     private readonly Thread ui;
 
     public Form1Tests()
     {
-        var start = new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + Port + " EXEC:" + Path.Combine(AppContext.BaseDirectory, "cardreader")) { UseShellExecute = false };
-        start.EnvironmentVariables.Remove("LD_PRELOAD");
-        device = Process.Start(start);
-        for (int i = 0; i < 100 && !File.Exists(Port); i++) Thread.Sleep(50);
+        StartDevice(null);
         SerialEventPump.Pump.Start();
         var shown = new ManualResetEvent(false);
         Form1 created = null;
@@ -42,6 +39,22 @@ public sealed class Form1Tests : IDisposable
     {
         On(() => { form.Close(); return 0; });
         ui.Join(5000);
+        StopDevice();
+    }
+
+    /// <param name="split">null, or how many bytes of each reply the stand-in sends before a pause</param>
+    private void StartDevice(string split)
+    {
+        var start = new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + Port + " EXEC:" + Path.Combine(AppContext.BaseDirectory, "cardreader")) { UseShellExecute = false };
+        start.EnvironmentVariables.Remove("LD_PRELOAD");
+        if (split != null) start.EnvironmentVariables["CARD_READER_SPLIT"] = split;
+        File.Delete(Port);
+        device = Process.Start(start);
+        for (int i = 0; i < 100 && !File.Exists(Port); i++) Thread.Sleep(50);
+    }
+
+    private void StopDevice()
+    {
         device.Kill();
         device.WaitForExit();
     }
@@ -96,6 +109,32 @@ public sealed class Form1Tests : IDisposable
         WaitFor(() => Selected("outSuffixTxt") == 1, "the reader's suffix");
         Assert.Equal(0, Selected("outFormatTxt"));
         Assert.Equal(0, Selected("outOrderTxt"));
+    }
+
+    [Theory]
+    [InlineData("2")]
+    [InlineData("10")]
+    public void GetConfigReadsAReplyThatArrivesInPieces(string split)
+    {
+        StopDevice();
+        StartDevice(split);
+        Open();
+        Select("outSuffixTxt", 0);
+        On(() => Control<TextBoxBase>("sohTxt").Text = "X");
+        Click("getConfigBtn");
+        WaitFor(() => On(() => Control<TextBoxBase>("sohTxt").Text).TrimEnd('\0') == "", "the reader's prefix");
+        Assert.Equal(1, Selected("outSuffixTxt"));
+    }
+
+    [Fact]
+    public void OpenWithNoPortListedFails()
+    {
+        On(() => { Control<ComboBox>("m_cobComPort").Items.Clear(); return 0; });
+        form.BeginInvoke((Action)(() => Control<Button>("openBtn").PerformClick()));
+        WaitFor(() => On(() => Application.OpenForms.Count) > 1, "the message box");
+        On(() => { Application.OpenForms.Cast<Form>().Last().Close(); return 0; });
+        WaitFor(() => Log.Contains("Open Fail"), "Open Fail");
+        Assert.True(On(() => Control<Button>("openBtn").Enabled));
     }
 
     [Fact]
