@@ -53,14 +53,29 @@ public sealed class AppTests : IDisposable
         Find("SerialNumber: " + standIn.Serial);
     }
 
-    /// <summary>The reader's settings as a second client reads them after a factory reset, which drops temporary ones.</summary>
-    private Code128Symbology PermanentCode128()
+    /// <summary>Connects the listed reader without the Connect page, as the reader's own reconnect does.</summary>
+    private static void Reconnect()
+    {
+        var manager = SimpleIoc.Default.GetInstance<IReaderConnectionManager>();
+        var reader = manager.ListAvailableReadersAsync().Result.Single();
+        host.Value.Invoke(() => manager.ConnectAsync(reader));
+    }
+
+    /// <summary>A second client of the reader, beside the app.</summary>
+    private static AsciiCommander SecondClient()
     {
         var manager = new TcpReaderConnectionManager();
         var commander = new AsciiCommander();
         commander.AddSynchronousResponder();
         manager.ConnectAsync(manager.ListAvailableReadersAsync().Result.Single()).Wait();
         commander.Transport = manager.ConnectionTransport;
+        return commander;
+    }
+
+    /// <summary>The reader's settings as a second client reads them after a factory reset, which drops temporary ones.</summary>
+    private Code128Symbology PermanentCode128()
+    {
+        var commander = SecondClient();
         commander.Execute(new FactoryDefaultsCommand());
         return new Code128Symbology(commander);
     }
@@ -83,8 +98,7 @@ public sealed class AppTests : IDisposable
         Tap("[Barcode]");
         Tap("Code 128");
         Find("SerialNumber: 1128000471");
-        // Symbology values stay cached from an earlier test when this page's view model did not exist at its disconnect.
-        bool shown = host.Value.Lines[Find("EnCode128 [") - 1].Contains("[x]");
+        Find("EnCode128 [ ]");
         Tap("EnCode128 [");
         Tap("<ISBTConcat>");
         Tap("<Autodiscriminate ISBT Concatenation>");
@@ -94,11 +108,19 @@ public sealed class AppTests : IDisposable
         Tap("Length2: [", "20");
         Tap("<OK>");
         Find("LengthType: Two Discrete Lengths");
+        // A mode chosen and then left with Back does not change how the stored lengths are shown.
+        Tap("<GetLengths>");
+        Tap("<Length Within Range>");
+        host.Value.Invoke(() => host.Value.Choose("b"));
+        Tap("<GetLengths>");
+        Find("<Two Discrete Lengths> *");
+        Find("Length1: [20]");
+        host.Value.Invoke(() => host.Value.Choose("b"));
         Tap("<SetPerm>");
         Find("<SetPerm> (disabled)");
 
         var symbology = PermanentCode128();
-        Assert.Equal(!shown, symbology.Code128.IsEnabled);
+        Assert.True(symbology.Code128.IsEnabled);
         Assert.Equal(2, symbology.ISBTConcatenation.GetValue);
         Assert.Equal(20, symbology.Code128Lengths.GetLength1);
         Assert.Equal(12, symbology.Code128Lengths.GetLength2);
@@ -110,18 +132,56 @@ public sealed class AppTests : IDisposable
     [Fact]
     public void SetFactoryDefaultsResetsTheReadersSymbologies()
     {
-        Connect();
         Tap("[Barcode]");
         Tap("Set Factory Defaults");
         // The host refuses a tap on a disabled control: Default waits for the user's consent, which each reset takes back.
         Find("<Default> (disabled)");
         Tap("IsAllowed [ ]");
+        // With no reader connected Default resets nothing and shows no dialog.
+        Tap("<Default>");
+        Thread.Sleep(1000);
+        Reconnect();
+        Find("SerialNumber: 1128000471");
         Tap("<Default>");
         Find("Has been reset");
         Tap("<OK>");
         Find("IsAllowed [ ]");
         Find("<Default> (disabled)");
         Assert.True(PermanentCode128().Code128.IsEnabled);
+    }
+
+    [Fact]
+    public void SymbologyPagesShownWhenTheReaderConnectsShowItsSettings()
+    {
+        var commander = SecondClient();
+        new Code11Symbology(commander).Code11.Enable(ReaderMemory.Permanent);
+        new Inverse1DSymbology(commander).Inverse1D.SetValue(1, ReaderMemory.Permanent);
+        Tap("[Barcode]");
+        Tap("Code 11");
+        Find("EnCode11 [ ]");
+        Reconnect();
+        Find("EnCode11 [x]");
+        host.Value.Invoke(() => host.Value.Choose("b"));
+        Tap("Inverse 1D");
+        Find("StInverse1D: Inverse Only");
+        host.Value.Invoke(() => SimpleIoc.Default.GetInstance<IReaderConnectionManager>().Disconnect());
+        Find("StInverse1D: Regular");
+        Reconnect();
+        Find("StInverse1D: Inverse Only");
+    }
+
+    [Fact]
+    public void FirmwareAboveTheMinimumInATwoDigitPartAsksForNoUpdate()
+    {
+        standIn.Dispose();
+        standIn = new StandIn(firmware: "4.10.0");
+        Connect();
+        Tap("[Barcode]");
+        Find("UpdateFirmware: False");
+        Find("HasScanner: True");
+        Tap("[Bluetooth]");
+        Find("UpdateFirmware: False");
+        Find("AutoReconn [x]");
     }
 
     [Fact]

@@ -19,6 +19,22 @@ public sealed class ReaderTests : IDisposable
         public void StartTimer(TimeSpan interval, Func<bool> callback) { }
     }
 
+    /// <summary>Fails its first abort as a link that drops for a moment does.</summary>
+    private class FirstAbortFails : AsciiCommander, IAsciiCommander
+    {
+        private bool failed;
+
+        void IAsciiCommander.Execute(AsciiCommandBase command)
+        {
+            if (command is ObleMex.Rfid.AsciiProtocol.Commands.AbortCommand && !failed)
+            {
+                failed = true;
+                throw new System.IO.IOException("link lost");
+            }
+            Execute(command);
+        }
+    }
+
     public ReaderTests()
     {
         commander.AddSynchronousResponder();
@@ -30,10 +46,10 @@ public sealed class ReaderTests : IDisposable
         standIn.Dispose();
     }
 
-    private ReaderInformation Connect()
+    private ReaderInformation Connect(AsciiCommander through = null)
     {
         var information = new ReaderInformation();
-        new ReaderInformationProvider(manager, commander, information, new ImmediateTimer());
+        new ReaderInformationProvider(manager, through ?? commander, information, new ImmediateTimer());
         var reader = manager.ListAvailableReadersAsync().Result.Single();
         manager.ConnectAsync(reader).Wait();
         return information;
@@ -50,6 +66,16 @@ public sealed class ReaderTests : IDisposable
         Assert.Equal(87, information.Battery);
         Assert.Equal(DateTime.Now.Date, information.Date.Date);
         Assert.Equal(BluetoothMode.RFCOMM, information.BluetoothMode);
+    }
+
+    [Fact]
+    public void ConnectingTriesAgainWhenACommandFails()
+    {
+        var failing = new FirstAbortFails();
+        failing.AddSynchronousResponder();
+        var information = Connect(failing);
+        Assert.True(information.IsConnected);
+        Assert.Equal("1128000471", information.SerialNumber);
     }
 
     [Fact]

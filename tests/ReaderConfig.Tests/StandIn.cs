@@ -18,7 +18,7 @@ public sealed class StandIn : IDisposable
     public readonly string Serial;
 
     /// <param name="portAfterConfigured">0 for the configured reader's port, or how far after it this one listens</param>
-    public StandIn(int portAfterConfigured = 0, string serial = "1128000471")
+    public StandIn(int portAfterConfigured = 0, string serial = "1128000471", string firmware = "4.3.0")
     {
         int configured = 20000 + Environment.ProcessId % 10000;
         Port = configured + portAfterConfigured;
@@ -28,6 +28,7 @@ public sealed class StandIn : IDisposable
         var start = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
         start.Environment["READER_ADDRESS"] = "localhost:" + Port;
         start.Environment["READER_SERIAL"] = serial;
+        start.Environment["READER_FIRMWARE"] = firmware;
         var ready = new ManualResetEventSlim();
         Process = Process.Start(start);
         Process.OutputDataReceived += (sender, e) => { if (e.Data != null) Output.Enqueue(e.Data); ready.Set(); };

@@ -53,7 +53,7 @@ namespace Common.Models
         /// HasScanner raises no change event for ModelDescription, so it should be set before
         /// Model.
         /// </summary>
-        public string ModelDescription { get { return ((modelDescription == "" || hasScanner) ? modelDescription : modelDescription + " (No Imager)"); } set { Set(ref modelDescription, value); } }
+        public string ModelDescription { get { return ((modelDescription == "" || modelDescription == EmptyModelDescription || hasScanner) ? modelDescription : modelDescription + " (No Imager)"); } set { Set(ref modelDescription, value); } }
         public string ImageUri { get { return imageUri; } set { Set(ref imageUri, value); } }
         public string SerialNumber { get { return serialNumber; } set { Set(ref serialNumber, value); } }
         public string RadioSerialNumber { get { return radioSerialNumber; } set { Set(ref radioSerialNumber, value); } }
@@ -99,7 +99,7 @@ namespace Common.Models
 
         /// <summary>
         /// Model is set after the version strings. Setting it to EmptyModel empties
-        /// ModelDescription rather than restoring "No Reader", and ImageUri is left unchanged.
+        /// ModelDescription, so "No Reader" is restored after it; ImageUri is left unchanged.
         /// </summary>
         public void ClearInformation()
         {
@@ -116,6 +116,7 @@ namespace Common.Models
             BluetoothVersion = string.Empty;
             BluetoothMode = default(ObleMex.Rfid.AsciiProtocol.BluetoothMode);
             Model = EmptyModel;
+            ModelDescription = EmptyModelDescription;
             MaximumCarrierPower = 0;
             MinimumCarrierPower = 0;
             Battery = 0;

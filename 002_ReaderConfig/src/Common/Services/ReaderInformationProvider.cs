@@ -98,14 +98,14 @@ namespace Common.Services
                 // cleared with no connected notice.
                 for (int tryCount = 0; tryCount < 3; tryCount++)
                 {
-                    // Abort and factory defaults put the reader into a known state before its
-                    // version is read.
-                    commander.Execute(new AbortCommand());
-                    commander.Execute(new FactoryDefaultsCommand());
-
                     VersionInformationCommand version = new VersionInformationCommand();
                     try
                     {
+                        // Abort and factory defaults put the reader into a known state before its
+                        // version is read.
+                        commander.Execute(new AbortCommand());
+                        commander.Execute(new FactoryDefaultsCommand());
+
                         commander.Execute(version);
                         if (version.Response.IsSuccessful)
                         {

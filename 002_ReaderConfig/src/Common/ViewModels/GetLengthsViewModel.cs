@@ -31,12 +31,14 @@ namespace Common.ViewModels
 
         /// <summary>
         /// Reloads from the shared data each time the page is shown, so values left from an earlier
-        /// visit are overwritten. Mode is set last because its setter clamps Length1 and Length2 to
-        /// the limits.
+        /// visit are overwritten. The mode left from that visit is first set to Any, whose lengths
+        /// do not move each other, so the stored lengths load unchanged. Mode is set last because
+        /// its setter clamps Length1 and Length2 to the limits.
         /// </summary>
         public void Shown()
         {
             Title = lengthsdata.Title;
+            Mode = CodeLengths.LengthOptions.Any;
             Length1 = lengthsdata.Length1;
             Length2 = lengthsdata.Length2;
 

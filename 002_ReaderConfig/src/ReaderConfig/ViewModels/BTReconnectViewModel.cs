@@ -73,7 +73,7 @@ namespace ReaderConfig.ViewModels
                     if (IsConnected)
                     {
                         // Disabled while running so the command cannot overlap itself; an
-                        // exception leaves it disabled until Shown sets it again.
+                        // exception enables it again so the user can retry.
                         IsSetTimeEnabled = false;
 
                         var settingsDateCommand = new DateCommand()
@@ -103,6 +103,7 @@ namespace ReaderConfig.ViewModels
                 }
                 catch
                 {
+                    IsSetTimeEnabled = true;
                 }
             });
 
@@ -150,8 +151,9 @@ namespace ReaderConfig.ViewModels
             showmessage = false;
             UpdateFirmware = false;
             // Unlike the barcode page there is no HasScanner check; every connected reader below
-            // the minimum is flagged. The compare is ordinal strings, as there.
-            if (String.Compare(Information.Firmware, minFirmware) < 0)
+            // the minimum is flagged. The versions compare part by part as numbers, as there; the
+            // firmware version has already been parsed by the connect.
+            if (new Version(Information.Firmware) < new Version(minFirmware))
             {
                 showmessage = true;
                 UpdateFirmware = true;

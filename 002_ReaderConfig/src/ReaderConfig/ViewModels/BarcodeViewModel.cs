@@ -103,7 +103,7 @@ namespace ReaderConfig.ViewModels
 
         void ReaderConnected(VersionInformationCommand version)
         {
-            // Unknown models get "0.0.0", so no firmware string compares below it and no warning
+            // Unknown models get "0.0.0", so no firmware version compares below it and no warning
             // is raised.
             minFirmware = "0.0.0";
             if (Information.Model == "1128") minFirmware = "4.2.2";
@@ -112,9 +112,8 @@ namespace ReaderConfig.ViewModels
 
             showmessage = false;
             UpdateFirmware = false;
-            // Ordinal string compare, not numeric: "4.10.0" sorts before "4.2.2", so two-digit
-            // parts compare wrongly.
-            if (Information.HasScanner && (String.Compare(Information.Firmware, minFirmware) < 0))
+            // The versions compare part by part as numbers, so "4.10.0" is above "4.2.2".
+            if (Information.HasScanner && (new Version(Information.Firmware) < new Version(minFirmware)))
             {
                 // Changes the shared reader information, so other pages also see the scanner as
                 // absent until it is read again.

@@ -126,6 +126,7 @@ namespace ReaderConfig.ViewModels
         {
             SerialNumber = version.SerialNumber;
             IsConnected = true;
+            LoadCurrentSettings();
         }
 
         /// <summary>

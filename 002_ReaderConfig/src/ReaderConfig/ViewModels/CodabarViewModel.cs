@@ -135,6 +135,7 @@ namespace ReaderConfig.ViewModels
 		{
 			SerialNumber = version.SerialNumber;
 			IsConnected = true;
+			LoadCurrentSettings();
 		}
 		
 		/// <summary>

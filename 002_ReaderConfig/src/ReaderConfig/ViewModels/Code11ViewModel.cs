@@ -150,6 +150,7 @@ namespace ReaderConfig.ViewModels
 		{
 			SerialNumber = version.SerialNumber;
 			IsConnected = true;
+			LoadCurrentSettings();
 		}
 		
 		/// <summary>

@@ -173,6 +173,7 @@ namespace ReaderConfig.ViewModels
 		{
 			SerialNumber = version.SerialNumber;
 			IsConnected = true;
+			LoadCurrentSettings();
 		}
 		
 		/// <summary>

@@ -129,13 +129,13 @@ namespace ReaderConfig.ViewModels
         }
 
         /// <summary>
-        /// Only the connection state is updated here; option values are read again the next time
-        /// the page is shown.
+        /// Option values are read from the reader here too, so a page already shown is filled.
         /// </summary>
         private void ReaderConnected(VersionInformationCommand version)
         {
             SerialNumber = version.SerialNumber;
             IsConnected = true;
+            LoadCurrentSettings();
         }
 
         private void ReaderDisconnecting()

@@ -136,6 +136,7 @@ namespace ReaderConfig.ViewModels
         {
             SerialNumber = version.SerialNumber;
             IsConnected = true;
+            LoadCurrentSettings();
         }
 
         private void ReaderDisconnecting()

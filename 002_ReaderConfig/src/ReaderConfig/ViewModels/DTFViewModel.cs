@@ -131,6 +131,7 @@ namespace ReaderConfig.ViewModels
         {
             SerialNumber = version.SerialNumber;
             IsConnected = true;
+            LoadCurrentSettings();
         }
 
         /// <summary>

@@ -147,6 +147,7 @@ namespace ReaderConfig.ViewModels
         {
             SerialNumber = version.SerialNumber;
             IsConnected = true;
+            LoadCurrentSettings();
         }
 
         private void ReaderDisconnecting()

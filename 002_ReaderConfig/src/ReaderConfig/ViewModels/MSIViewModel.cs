@@ -163,13 +163,13 @@ namespace ReaderConfig.ViewModels
         }
 
         /// <summary>
-        /// Only the connection state is recorded; values are read when the page is next shown.
+        /// Values are read here too, so a page already shown is filled.
         /// </summary>
         private void ReaderConnected(VersionInformationCommand version)
         {
             SerialNumber = version.SerialNumber;
             IsConnected = true;
-            // Do nothing - configuration settings need to be read
+            LoadCurrentSettings();
         }
 
         private void ReaderDisconnecting()

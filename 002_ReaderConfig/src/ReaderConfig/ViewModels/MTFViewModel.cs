@@ -278,6 +278,8 @@ namespace ReaderConfig.ViewModels
             this.SerialNumber = version.SerialNumber;
 
             this.IsConnected = true;
+
+            LoadCurrentSettings();
         }
 
         /// <summary>

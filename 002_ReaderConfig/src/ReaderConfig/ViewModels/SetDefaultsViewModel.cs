@@ -111,7 +111,6 @@ namespace ReaderConfig.ViewModels
 
             // Setup commands
             this.ClearCodeCommand = new RelayCommand(() => TestCode = tcEmpty);
-            // Connection state is not checked before the reset runs.
             this.DefaultCommand = new RelayCommand(SetDefaultsCommand);
 
             // Setup service for handling reader lifecyle events
@@ -148,18 +147,41 @@ namespace ReaderConfig.ViewModels
             this.SerialNumber = string.Empty;
 
             this.IsConnected = false;
+
+            // A reset fills the cache of every symbology it resets, also of those whose page has
+            // not been opened and so clears nothing; the next reader's values must be read afresh.
+            allSymbologies.Symb_UpcEan.ClearCache();
+            allSymbologies.Symb_Code128.ClearCache();
+            allSymbologies.Symb_Code39.ClearCache();
+            allSymbologies.Symb_Code93.ClearCache();
+            allSymbologies.Symb_Code11.ClearCache();
+            allSymbologies.Symb_ITF.ClearCache();
+            allSymbologies.Symb_DTF.ClearCache();
+            allSymbologies.Symb_Codabar.ClearCache();
+            allSymbologies.Symb_MSI.ClearCache();
+            allSymbologies.Symb_CTF.ClearCache();
+            allSymbologies.Symb_MTF.ClearCache();
+            allSymbologies.Symb_KTF.ClearCache();
+            allSymbologies.Symb_Postal.ClearCache();
+            allSymbologies.Symb_GS1DataBar.ClearCache();
+            allSymbologies.Symb_Composite.ClearCache();
+            allSymbologies.Symb_TwoD.ClearCache();
+            allSymbologies.Symb_Miscellaneous.ClearCache();
         }
 
         /// <summary>
-        /// async void, so any exception thrown by a reset call escapes to the synchronization
-        /// context and IsLoading is never set back to false.
+        /// With no reader connected nothing is reset and no dialog is shown. The reset calls report
+        /// no failure: each write that fails is dropped by the symbology classes.
         /// </summary>
         private async void SetDefaultsCommand()
         {
+            if (!IsConnected)
+                return;
+
             this.IsLoading = true;
 
             // The reset runs off the UI thread so the screen stays responsive; each symbology is
-            // reset one after another, and the first failure stops the rest.
+            // reset one after another.
             await Task.Run(() =>
             {
                 allSymbologies.Symb_UpcEan.SetFactoryDefault();

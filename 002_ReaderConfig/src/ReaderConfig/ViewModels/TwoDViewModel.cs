@@ -158,12 +158,13 @@ namespace ReaderConfig.ViewModels
         }
 
         /// <summary>
-        /// Only the state is updated here. Settings are loaded when the page is shown.
+        /// Settings are loaded here too, so a page already shown is filled.
         /// </summary>
         private void ReaderConnected(VersionInformationCommand version)
         {
             this.SerialNumber = version.SerialNumber;
             this.IsConnected = true;
+            LoadCurrentSettings();
         }
 
         /// <summary>

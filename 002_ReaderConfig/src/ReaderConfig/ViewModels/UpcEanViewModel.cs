@@ -171,13 +171,13 @@ namespace ReaderConfig.ViewModels
         }
 
         /// <summary>
-        /// Connection only updates the serial number and flag; current settings are loaded when the
-        /// page is shown.
+        /// Current settings are loaded here too, so a page already shown is filled.
         /// </summary>
         private void ReaderConnected(VersionInformationCommand version)
         {
             SerialNumber = version.SerialNumber;
             IsConnected = true;
+            LoadCurrentSettings();
         }
 
         /// <summary>
