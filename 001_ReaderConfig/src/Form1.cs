@@ -4,8 +4,9 @@
  * handler parses the reader's replies back into those same controls. The serialPort field is
  * created on each open and shared by every send and by the receive handler, so Get Config and Save
  * Config stay disabled until a port has opened. Received data arrives on a worker thread, so every
- * control update and log line goes through BeginInvoke, which does not wait for the UI thread. Switching language rebuilds two drop-down
- * lists, so the current selections are stored in config first and restored afterwards.
+ * control update and log line goes through BeginInvoke, which does not wait for the UI thread.
+ * Switching language rebuilds two drop-down lists, so the current selections are stored in config
+ * first and restored afterwards.
  */
 using System;
 using System.Data;
