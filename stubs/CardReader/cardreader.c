@@ -20,7 +20,8 @@ static void report(unsigned char status)
     unsigned char reply[28] = { 0xAC, 0x01, 0xCA, 0x01, 0x00, status, order_suffix, format };
     memcpy(reply + 8, prefix, 10);
     memcpy(reply + 18, suffix, 10);
-    size_t first = getenv("CARD_READER_SPLIT") ? (size_t)atoi(getenv("CARD_READER_SPLIT")) : 0;
+    const char *split = getenv("CARD_READER_SPLIT");
+    size_t first = split ? (size_t)atoi(split) : 0;
     if (first > 0 && first < sizeof reply)
     {
         write(1, reply, first);
