@@ -16,7 +16,5 @@ namespace ObleMex.BarcodeConfiguration
         /// Permanent memory.
         /// </summary>
         Permanent = 1,
-        Transient = Temporary,
-        CurrentValue = Temporary,
     }
 }

@@ -183,11 +183,11 @@ namespace ReaderConfig.ViewModels
                 {
                     if (value)
                     {
-                        symbology.CTF.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.CTF.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     else
                     {
-                        symbology.CTF.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.CTF.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     (SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
                 }

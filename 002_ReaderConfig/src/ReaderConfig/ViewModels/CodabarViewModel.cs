@@ -205,8 +205,8 @@ namespace ReaderConfig.ViewModels
 				Set(ref enCodabar, value); 
 				if (IsConnected && active) 
 				{
-					if (value) symbology.Codabar.Enable(ReaderMemory.CurrentValue);
-					else symbology.Codabar.Disable(ReaderMemory.CurrentValue);
+					if (value) symbology.Codabar.Enable(ReaderMemory.Temporary);
+					else symbology.Codabar.Disable(ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -246,7 +246,7 @@ namespace ReaderConfig.ViewModels
 				RaisePropertyChanged("LengthType");
 				if (IsConnected && active) 
 				{
-					symbology.CodabarLengths.SetLengths(length1, length2, ReaderMemory.CurrentValue);
+					symbology.CodabarLengths.SetLengths(length1, length2, ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -263,7 +263,7 @@ namespace ReaderConfig.ViewModels
 				RaisePropertyChanged("LengthType");
 				if (IsConnected && active) 
 				{
-					symbology.CodabarLengths.SetLengths(length1, length2, ReaderMemory.CurrentValue);
+					symbology.CodabarLengths.SetLengths(length1, length2, ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -285,8 +285,8 @@ namespace ReaderConfig.ViewModels
 				Set(ref enCLSIEditing, value); 
 				if (IsConnected && active) 
 				{
-					if (value) symbology.CLSIEditing.Enable(ReaderMemory.CurrentValue);
-					else symbology.CLSIEditing.Disable(ReaderMemory.CurrentValue);
+					if (value) symbology.CLSIEditing.Enable(ReaderMemory.Temporary);
+					else symbology.CLSIEditing.Disable(ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -301,8 +301,8 @@ namespace ReaderConfig.ViewModels
 				Set(ref enNOTISEditing, value); 
 				if (IsConnected && active) 
 				{
-					if (value) symbology.NOTISEditing.Enable(ReaderMemory.CurrentValue);
-					else symbology.NOTISEditing.Disable(ReaderMemory.CurrentValue);
+					if (value) symbology.NOTISEditing.Enable(ReaderMemory.Temporary);
+					else symbology.NOTISEditing.Disable(ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}

@@ -219,8 +219,8 @@ namespace ReaderConfig.ViewModels
 				Set(ref enCode11, value); 
 				if (IsConnected && active) 
 				{
-					if (value) symbology.Code11.Enable(ReaderMemory.CurrentValue);
-					else symbology.Code11.Disable(ReaderMemory.CurrentValue);
+					if (value) symbology.Code11.Enable(ReaderMemory.Temporary);
+					else symbology.Code11.Disable(ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -259,7 +259,7 @@ namespace ReaderConfig.ViewModels
 				RaisePropertyChanged("LengthType");
 				if (IsConnected && active) 
 				{
-					symbology.Code11Lengths.SetLengths(length1, length2, ReaderMemory.CurrentValue);
+					symbology.Code11Lengths.SetLengths(length1, length2, ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -274,7 +274,7 @@ namespace ReaderConfig.ViewModels
 				RaisePropertyChanged("LengthType");
 				if (IsConnected && active) 
 				{
-					symbology.Code11Lengths.SetLengths(length1, length2, ReaderMemory.CurrentValue);
+					symbology.Code11Lengths.SetLengths(length1, length2, ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -294,7 +294,7 @@ namespace ReaderConfig.ViewModels
 				RaisePropertyChanged("StCode11CheckDigitVerification");
 				if (IsConnected && active) 
 				{
-					symbology.Code11CheckDigitVerification.SetValue(value, ReaderMemory.CurrentValue);
+					symbology.Code11CheckDigitVerification.SetValue(value, ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -315,8 +315,8 @@ namespace ReaderConfig.ViewModels
 				Set(ref enTransmitCode11CheckDigits, value); 
 				if (IsConnected && active) 
 				{
-					if (value) symbology.TransmitCode11CheckDigits.Enable(ReaderMemory.CurrentValue);
-					else symbology.TransmitCode11CheckDigits.Disable(ReaderMemory.CurrentValue);
+					if (value) symbology.TransmitCode11CheckDigits.Enable(ReaderMemory.Temporary);
+					else symbology.TransmitCode11CheckDigits.Disable(ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}

@@ -253,8 +253,8 @@ namespace ReaderConfig.ViewModels
 				Set(ref enCode128, value); 
 				if (IsConnected && active) 
 				{
-					if (value) symbology.Code128.Enable(ReaderMemory.CurrentValue);
-					else symbology.Code128.Disable(ReaderMemory.CurrentValue);
+					if (value) symbology.Code128.Enable(ReaderMemory.Temporary);
+					else symbology.Code128.Disable(ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -293,7 +293,7 @@ namespace ReaderConfig.ViewModels
 				RaisePropertyChanged("LengthType");
 				if (IsConnected && active) 
 				{
-					symbology.Code128Lengths.SetLengths(length1, length2, ReaderMemory.CurrentValue);
+					symbology.Code128Lengths.SetLengths(length1, length2, ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -308,7 +308,7 @@ namespace ReaderConfig.ViewModels
 				RaisePropertyChanged("LengthType");
 				if (IsConnected && active) 
 				{
-					symbology.Code128Lengths.SetLengths(length1, length2, ReaderMemory.CurrentValue);
+					symbology.Code128Lengths.SetLengths(length1, length2, ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -329,8 +329,8 @@ namespace ReaderConfig.ViewModels
 				if (IsConnected && active) 
 				{
 					// This changes the reader setting held by the symbology's GS1 member.
-					if (value) symbology.GS1.Enable(ReaderMemory.CurrentValue);
-					else symbology.GS1.Disable(ReaderMemory.CurrentValue);
+					if (value) symbology.GS1.Enable(ReaderMemory.Temporary);
+					else symbology.GS1.Disable(ReaderMemory.Temporary);
         			(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -345,8 +345,8 @@ namespace ReaderConfig.ViewModels
 				Set(ref enISBT, value); 
 				if (IsConnected && active) 
 				{
-					if (value) symbology.ISBT.Enable(ReaderMemory.CurrentValue);
-					else symbology.ISBT.Disable(ReaderMemory.CurrentValue);
+					if (value) symbology.ISBT.Enable(ReaderMemory.Temporary);
+					else symbology.ISBT.Disable(ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -361,7 +361,7 @@ namespace ReaderConfig.ViewModels
 				RaisePropertyChanged("StISBTConcat");
 				if (IsConnected && active) 
 				{
-					symbology.ISBTConcatenation.SetValue(value, ReaderMemory.CurrentValue);
+					symbology.ISBTConcatenation.SetValue(value, ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -383,8 +383,8 @@ namespace ReaderConfig.ViewModels
 				Set(ref enCheckISBT, value); 
 				if (IsConnected && active) 
 				{
-					if (value) symbology.CheckISBTTable.Enable(ReaderMemory.CurrentValue);
-					else symbology.CheckISBTTable.Disable(ReaderMemory.CurrentValue);
+					if (value) symbology.CheckISBTTable.Enable(ReaderMemory.Temporary);
+					else symbology.CheckISBTTable.Disable(ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -399,7 +399,7 @@ namespace ReaderConfig.ViewModels
 				RaisePropertyChanged("StISBTConcatRedundancy");
 				if (IsConnected && active) 
 				{
-					symbology.ISBTConcatenationRedundancy.SetValue(value, ReaderMemory.CurrentValue);
+					symbology.ISBTConcatenationRedundancy.SetValue(value, ReaderMemory.Temporary);
 					(SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
 				}
 			}

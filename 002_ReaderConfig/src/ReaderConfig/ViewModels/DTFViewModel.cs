@@ -195,11 +195,11 @@ namespace ReaderConfig.ViewModels
                 {
                     if (value)
                     {
-                        symbology.DTF.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.DTF.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     else
                     {
-                        symbology.DTF.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.DTF.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     (SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
                 }
@@ -245,7 +245,7 @@ namespace ReaderConfig.ViewModels
                     // Both lengths are always sent together, so setting Length1 writes the current
                     // Length2 as well; with Length1 and then Length2 set in turn, the reader gets
                     // two writes.
-                    symbology.DTFLengths.SetLengths(length1, length2, ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                    symbology.DTFLengths.SetLengths(length1, length2, ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     (SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
                 }
             }
@@ -261,7 +261,7 @@ namespace ReaderConfig.ViewModels
                 RaisePropertyChanged("LengthType");
                 if (IsConnected && active)
                 {
-                    symbology.DTFLengths.SetLengths(length1, length2, ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                    symbology.DTFLengths.SetLengths(length1, length2, ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     (SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
                 }
             }

@@ -198,11 +198,11 @@ namespace ReaderConfig.ViewModels
                 {
                     if (value)
                     {
-                        symbology.GS1DataBar14.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.GS1DataBar14.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     else
                     {
-                        symbology.GS1DataBar14.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.GS1DataBar14.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     (SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
                 }
@@ -221,11 +221,11 @@ namespace ReaderConfig.ViewModels
                 {
                     if (value)
                     {
-                        symbology.GS1DataBarLimited.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.GS1DataBarLimited.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     else
                     {
-                        symbology.GS1DataBarLimited.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.GS1DataBarLimited.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     (SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
                 }
@@ -244,11 +244,11 @@ namespace ReaderConfig.ViewModels
                 {
                     if (value)
                     {
-                        symbology.GS1DataBarExpanded.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.GS1DataBarExpanded.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     else
                     {
-                        symbology.GS1DataBarExpanded.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.GS1DataBarExpanded.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     (SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
                 }
@@ -269,11 +269,11 @@ namespace ReaderConfig.ViewModels
                 {
                     if (value)
                     {
-                        symbology.ConvertGS1DataBartoUPCEAN.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.ConvertGS1DataBartoUPCEAN.Enable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     else
                     {
-                        symbology.ConvertGS1DataBartoUPCEAN.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                        symbology.ConvertGS1DataBartoUPCEAN.Disable(ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     }
                     (SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
                 }

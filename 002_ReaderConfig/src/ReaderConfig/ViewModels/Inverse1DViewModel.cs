@@ -195,7 +195,7 @@ namespace ReaderConfig.ViewModels
                 RaisePropertyChanged("StInverse1D");
                 if (IsConnected && active)
                 {
-                    symbology.Inverse1D.SetValue(value, ObleMex.BarcodeConfiguration.ReaderMemory.Transient);
+                    symbology.Inverse1D.SetValue(value, ObleMex.BarcodeConfiguration.ReaderMemory.Temporary);
                     (SetPermCommand as RelayCommand).RaiseCanExecuteChanged();
                 }
             }
