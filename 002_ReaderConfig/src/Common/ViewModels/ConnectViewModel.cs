@@ -328,20 +328,20 @@ namespace Common.ViewModels
 
                 var available = loadedReaders.ToList();
 
-                // Entries are matched by DisplayName: "removed" actually keeps the existing items
-                // still present, and "added" keeps the available items already listed.
-                var removed = Readers.Join(available, x => x.DisplayName, y => y.DisplayName, (x, y) => x).ToList();
-                var added = Readers.Join(available, x => x.DisplayName, y => y.DisplayName, (x, y) => y).ToList();
+                // Entries are matched by DisplayName: the listed items still available, and the
+                // available items already listed.
+                var stillAvailable = Readers.Join(available, x => x.DisplayName, y => y.DisplayName, (x, y) => x).ToList();
+                var alreadyListed = Readers.Join(available, x => x.DisplayName, y => y.DisplayName, (x, y) => y).ToList();
 
                 // Drops listed readers no longer reported as available.
-                foreach (var reader in Readers.Except(removed).ToList())
+                foreach (var reader in Readers.Except(stillAvailable).ToList())
                 {
                     Readers.Remove(reader);
                 };
 
                 // Adds only readers not already in the list, so existing items and a current
                 // selection keep their instances.
-                foreach (var reader in available.Except(added).ToList())
+                foreach (var reader in available.Except(alreadyListed).ToList())
                 {
                     Readers.Add(reader);
                 };
