@@ -113,7 +113,6 @@ namespace ObleMex.BarcodeConfiguration
         /// <returns>ASCII command line.</returns>
         public override string CommandLine()
         {
-            int address = this.address;
             StringBuilder builder = new StringBuilder();
 
             // The match line is captured before parameters and switches are appended, so response
@@ -125,8 +124,8 @@ namespace ObleMex.BarcodeConfiguration
             {
                 // Addresses below 256 use two hex digits and larger ones four: address 0x12 reads
                 // as " -r12", and 0x0000F16B as " -rF16B".
-                string format = (address < 256) ? " -r{0:X2}".ToString() : " -r{0:X4}";
-                builder.AppendFormat(format.ToString(),  address);
+                string format = (this.address < 256) ? " -r{0:X2}" : " -r{0:X4}";
+                builder.AppendFormat(format, this.address);
             }
             else
             {
@@ -134,15 +133,15 @@ namespace ObleMex.BarcodeConfiguration
                 {
                     // Value uses at least two hex digits. Writing 5 permanently to 0x12 gives "
                     // -wp1205", and writing 10 to 0x0000F14A gives " -wpF14A0A".
-                    string format = (address < 256) ? " -wp{0:X2}{1:X2}".ToString() : " -wp{0:X4}{1:X2}";
-                    builder.AppendFormat(format.ToString(), address, this.Value);
+                    string format = (this.address < 256) ? " -wp{0:X2}{1:X2}" : " -wp{0:X4}{1:X2}";
+                    builder.AppendFormat(format, this.address, this.Value);
                 }
                 else
                 {
                     // Same layout with -wt for a temporary write; for example, value 1 at 0x08
                     // gives " -wt0801".
-                    string format = (address < 256) ? " -wt{0:X2}{1:X2}".ToString() : " -wt{0:X4}{1:X2}";
-                    builder.AppendFormat(format.ToString(), address, this.Value);
+                    string format = (this.address < 256) ? " -wt{0:X2}{1:X2}" : " -wt{0:X4}{1:X2}";
+                    builder.AppendFormat(format, this.address, this.Value);
                 }
             }
 
