@@ -27,9 +27,9 @@ namespace ReaderConfig.ViewModels
         public BTReconnectViewModel(INavigationService navigator, IDialogService dialogService, IDispatcher dispatcher, IAsciiCommander commander, ReaderInformationProvider infoProvider, Common.Models.ReaderInformation information)
         {
             this.navigator = navigator;
-            this.dialogService = (DialogService)dialogService;
+            this.dialogService = dialogService;
             this.dispatcher = dispatcher;
-            this.commander = (AsciiCommander)commander;
+            this.commander = commander;
             this.infoProvider = infoProvider;
             Information = information;
 
@@ -439,9 +439,9 @@ namespace ReaderConfig.ViewModels
         }
 
         readonly INavigationService navigator;
-        readonly DialogService dialogService;
+        readonly IDialogService dialogService;
         readonly Common.Services.ReaderChangeNotification readerChangeNotification;
-        readonly AsciiCommander commander;
+        readonly IAsciiCommander commander;
         readonly Common.Services.ReaderInformationProvider infoProvider;
 
         public bool showmessage;

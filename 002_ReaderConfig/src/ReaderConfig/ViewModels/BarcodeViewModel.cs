@@ -27,7 +27,7 @@ namespace ReaderConfig.ViewModels
         public BarcodeViewModel(INavigationService navigator, IDialogService dialogService, IDispatcher dispatcher, Common.Models.ReaderInformation information)
         {
             this.navigator = navigator;
-            this.dialogService = (Common.Services.DialogService)dialogService;
+            this.dialogService = dialogService;
             this.dispatcher = dispatcher;
             Information = information;
 
@@ -141,7 +141,7 @@ namespace ReaderConfig.ViewModels
         public Common.Models.ReaderInformation Information { get; private set; }
 
         readonly INavigationService navigator;
-        readonly Common.Services.DialogService dialogService;
+        readonly IDialogService dialogService;
         readonly Common.Services.ReaderChangeNotification readerChangeNotification;
 
         public bool isLoading;

@@ -30,7 +30,7 @@ namespace ReaderConfig.ViewModels
 
         #region Instance values
 
-        private DialogService dialogService;
+        private IDialogService dialogService;
         private ReaderChangeNotification readerChangeNotification;
         private IDispatcher dispatcher;
         private ReaderInformation information;
@@ -101,8 +101,7 @@ namespace ReaderConfig.ViewModels
                             ReaderInformation information,
                             AllSymbologies allSymbologies)
         {
-            // The cast throws if a different IDialogService implementation is supplied.
-            this.dialogService = (DialogService)dialogService;
+            this.dialogService = dialogService;
             this.dispatcher = dispatcher;
             this.information = information;
             this.allSymbologies = allSymbologies;
