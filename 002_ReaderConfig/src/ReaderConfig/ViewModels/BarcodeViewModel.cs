@@ -39,23 +39,23 @@ namespace ReaderConfig.ViewModels
 
             MenuItems = new ObservableCollectionEx<MenuItem>();
             MenuItems.Add(new MenuItem("UPC/EAN", UpcEanViewModel.NavigationKey));
-            MenuItems.Add(new MenuItem("Code 128", "Code128Page"));
-            MenuItems.Add(new MenuItem("Code 39", "Code39Page"));
-            MenuItems.Add(new MenuItem("Code 93", "Code93Page"));
-            MenuItems.Add(new MenuItem("Code 11", "Code11Page"));
-            MenuItems.Add(new MenuItem("Interleaved 2 of 5", "ITFPage"));
-            MenuItems.Add(new MenuItem("Discrete 2 of 5", "DTFPage"));
-            MenuItems.Add(new MenuItem("Codabar", "CodabarPage"));
-            MenuItems.Add(new MenuItem("MSI", "MSIPage"));
-            MenuItems.Add(new MenuItem("Chinese 2 of 5", "CTFPage"));
-            MenuItems.Add(new MenuItem("Matrix 2 of 5", "MTFPage"));
-            MenuItems.Add(new MenuItem("Korean 3 of 5", "KTFPage"));
-            MenuItems.Add(new MenuItem("Inverse 1D", "Inverse1DPage"));
-            MenuItems.Add(new MenuItem("Postal Codes", "PostalPage"));
-            MenuItems.Add(new MenuItem("GS1 Databar", "GS1DataBarPage"));
-            MenuItems.Add(new MenuItem("Composite", "CompositePage"));
-            MenuItems.Add(new MenuItem("2d Symbologies", "TwoDPage"));
-            MenuItems.Add(new MenuItem("Miscellaneous", "MiscellaneousPage"));
+            MenuItems.Add(new MenuItem("Code 128", Code128ViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Code 39", Code39ViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Code 93", Code93ViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Code 11", Code11ViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Interleaved 2 of 5", ITFViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Discrete 2 of 5", DTFViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Codabar", CodabarViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("MSI", MSIViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Chinese 2 of 5", CTFViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Matrix 2 of 5", MTFViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Korean 3 of 5", KTFViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Inverse 1D", Inverse1DViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Postal Codes", PostalViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("GS1 Databar", GS1DataBarViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Composite", CompositeViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("2d Symbologies", TwoDViewModel.NavigationKey));
+            MenuItems.Add(new MenuItem("Miscellaneous", MiscellaneousViewModel.NavigationKey));
             MenuItems.Add(new MenuItem("Set Factory Defaults", SetDefaultsViewModel.NavigationKey));
         }
 

@@ -236,7 +236,7 @@ namespace ReaderConfig.ViewModels
         	codeLengths.Length1 = Length1;
         	codeLengths.Length2 = Length2;
         	
-            navigator.NavigateTo("GetLengthsPage");  
+            navigator.NavigateTo(GetLengthsViewModel.NavigationKey);  
         }
         
         void CodeLengths_LengthsChanged(object sender, EventArgs e)

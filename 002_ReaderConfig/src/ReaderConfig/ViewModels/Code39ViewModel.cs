@@ -294,7 +294,7 @@ namespace ReaderConfig.ViewModels
             codeLengths.Maximum = symbology.Code39Lengths.GetMaximumLength;
             codeLengths.Length1 = Length1;
             codeLengths.Length2 = Length2;
-            navigator.NavigateTo("GetLengthsPage");
+            navigator.NavigateTo(GetLengthsViewModel.NavigationKey);
         }
 
         private void CodeLengths_LengthsChanged(object sender, EventArgs e)

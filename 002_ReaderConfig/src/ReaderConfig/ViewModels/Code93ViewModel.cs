@@ -197,7 +197,7 @@ namespace ReaderConfig.ViewModels
             codeLengths.Maximum = symbology.Code93Lengths.GetMaximumLength;
             codeLengths.Length1 = Length1;
             codeLengths.Length2 = Length2;
-            navigator.NavigateTo("GetLengthsPage");
+            navigator.NavigateTo(GetLengthsViewModel.NavigationKey);
         }
 
         private void CodeLengths_LengthsChanged(object sender, EventArgs e)

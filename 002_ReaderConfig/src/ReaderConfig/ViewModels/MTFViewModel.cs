@@ -356,7 +356,7 @@ namespace ReaderConfig.ViewModels
             codeLengths.Length1 = Length1;
             codeLengths.Length2 = Length2;
 
-            this.navigator.NavigateTo("GetLengthsPage");
+            this.navigator.NavigateTo(GetLengthsViewModel.NavigationKey);
         }
 
         private void CodeLengths_LengthsChanged(object sender, EventArgs e)
