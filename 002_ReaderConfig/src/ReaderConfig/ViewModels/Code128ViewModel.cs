@@ -234,7 +234,6 @@ namespace ReaderConfig.ViewModels
         	// first group that reports one.
         	if(symbology.Code128.SaveRequired) return true;
         	if(symbology.Code128Lengths.SaveRequired) return true;
-        	if(symbology.Code128Lengths.SaveRequired) return true;
         	if(symbology.GS1.SaveRequired) return true;
         	if(symbology.ISBT.SaveRequired) return true;
         	if(symbology.ISBTConcatenation.SaveRequired) return true;
