@@ -160,7 +160,7 @@ namespace ReaderConfig
                 // Example: byte 0x10 gives hl = {1, 0}, which selects reverse order and no suffix.
                 int[] hl = StrUtil.SeparatingHighAndLowBits(recvData[6]);
                 
-                LogMsg(StrUtil.ToHexStrFromByte(recvData));
+                LogMsg(hexStr);
                 // Control updates must run on the UI thread. BeginInvoke does not block this
                 // worker thread, so Close on the UI thread never waits on a thread that waits for it.
                 this.BeginInvoke((Action)(() =>
